@@ -3,6 +3,32 @@ using System;
 namespace P7ZipSharp
 {
 	/// <summary>
+	/// Non-generic base of the managed COM objects: it counts references and keeps alive the
+	/// callbacks that its QueryInterface hands to native code, for as long as the object lives.
+	/// </summary>
+	public abstract class CUnknown : IUnknown, IInterfaceCallbackOwner
+	{
+		protected UInt32 _refCount;
+		private readonly InterfaceCallbackOwner _callbackOwner = new InterfaceCallbackOwner();
+
+		public abstract HRESULT QueryInterface(ref Guid iid, out IntPtr outObject);
+
+		public UInt32 AddRef()
+		{
+			return ++this._refCount;
+		}
+
+		public UInt32 Release()
+		{
+			return --this._refCount;
+		}
+
+		public void AddInterfaceCallback(IUnknown_Callback unknownCallback)
+		{
+			_callbackOwner.AddInterfaceCallback(unknownCallback);
+		}
+	}
+	/// <summary>
 	/// Managed base for an object exposing IUnknown plus seven native interfaces. The
 	/// QueryInterface answer depends on which type argument's GUID matches the requested iid.
 	/// </summary>

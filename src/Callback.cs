@@ -393,7 +393,7 @@ namespace P7ZipSharp
                 M2U_PROPVARIANT propMono = new M2U_PROPVARIANT
                 {
                     vt = oldProp.vt,
-                    unionMember = (System.Int64)oldProp.uhVal.QuadPart,
+                    unionMember = oldProp.uhVal.QuadPart,
                 };
                 newValues[i] = propMono;
             }
@@ -728,7 +728,7 @@ namespace P7ZipSharp
             prop = new M2U_PROPVARIANT()
             {
               vt = uProp.vt,
-              unionMember = (size_t) uProp.uhVal.QuadPart
+              unionMember = uProp.uhVal.QuadPart
             };
             return result;
         }
@@ -754,7 +754,7 @@ namespace P7ZipSharp
             prop = new M2U_PROPVARIANT()
             {
               vt = uProp.vt,
-              unionMember = (size_t) uProp.uhVal.QuadPart
+              unionMember = uProp.uhVal.QuadPart
             };
             return result;
         }

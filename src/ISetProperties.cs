@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace P7ZipSharp;
+
+/// <summary>
+/// Sets a handler's or coder's options by name, such as the level "x" or the thread count "mt".
+/// </summary>
+[Guid("23170F69-40C1-278A-0000-000600030000")]
+public interface ISetProperties : IUnknown
+{
+    /// <summary>
+    /// names and values are parallel arrays of numProps entries.
+    /// </summary>
+    HRESULT SetProperties(string[] names, M2U_PROPVARIANT[] values, UInt32 numProps);
+}
+
+/// <summary>
+/// Native delegate for SetProperties as managed code calls the engine: the names go as the
+/// engine's wide strings.
+/// </summary>
+[UnmanagedFunctionPointer(CallingConvention.StdCall)]
+public delegate HRESULT ISetProperties_SetProperties_M2U(IntPtr setProperties, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringArrayMarshaler))] string[] names, M2U_PROPVARIANT[] values, UInt32 numProps);
+
+/// <summary>
+/// Native delegate for SetProperties as native code calls a managed object; both arrays arrive
+/// with numProps entries.
+/// </summary>
+[UnmanagedFunctionPointer(CallingConvention.StdCall)]
+public delegate HRESULT ISetProperties_SetProperties_U2M(IntPtr setProperties, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr, SizeParamIndex = 3)] string[] names, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] U2M_PROPVARIANT[] values, UInt32 numProps);
+
+/// <summary>
+/// Hands a string array to the engine as its wchar_t strings: 4 bytes a character (UTF-32), each
+/// ending in a 4-byte 0. The pointers and the characters share one block, freed after the call.
+/// </summary>
+public class WideStringArrayMarshaler : ICustomMarshaler
+{
+    private static readonly WideStringArrayMarshaler _instance = new WideStringArrayMarshaler();
+
+    public static ICustomMarshaler GetInstance(string cookie) => _instance;
+
+    public IntPtr MarshalManagedToNative(object managedObj)
+    {
+        byte[][] strings = ((string[])managedObj).Select(s => Encoding.UTF32.GetBytes(s + "\0")).ToArray();
+        IntPtr block = Marshal.AllocHGlobal(strings.Length * IntPtr.Size + strings.Sum(s => s.Length));
+        IntPtr next = IntPtr.Add(block, strings.Length * IntPtr.Size);
+        for (int i = 0; i < strings.Length; i++)
+        {
+            Marshal.WriteIntPtr(block, i * IntPtr.Size, next);
+            Marshal.Copy(strings[i], 0, next, strings[i].Length);
+            next = IntPtr.Add(next, strings[i].Length);
+        }
+        return block;
+    }
+
+    public void CleanUpNativeData(IntPtr pNativeData) => Marshal.FreeHGlobal(pNativeData);
+
+    public object MarshalNativeToManaged(IntPtr pNativeData) => throw new NotSupportedException();
+
+    public void CleanUpManagedData(object managedObj) { }
+
+    public int GetNativeDataSize() => -1;
+}

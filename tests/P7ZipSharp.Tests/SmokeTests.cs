@@ -1,4 +1,5 @@
 using System;
+using P7ZipSharp.Example;
 using Xunit;
 
 namespace P7ZipSharp.Tests;
@@ -9,7 +10,7 @@ public class SmokeTests
     public void OpenCountsTheItemsOfA7zArchive()
     {
         var archive = Engine.Create<IInArchive>("7z");
-        byte[] data = Engine.Pack("three.7z", "", ("a.txt", "alpha"), ("b.txt", "beta"), ("c.txt", "gamma"));
+        byte[] data = TestArchives.Pack("three.7z", "", ("a.txt", "alpha"), ("b.txt", "beta"), ("c.txt", "gamma"));
         var stream = new InStream(data);
 
         Assert.Equal(HRESULT.S_OK, archive.Open(stream.ToIntPtr<IInStream>(), IntPtr.Zero, IntPtr.Zero));

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 
-namespace P7ZipSharp.Tests;
+namespace P7ZipSharp.Example;
 
 /// <summary>
 /// A managed stream that the engine reads and seeks, and asks for its size.
@@ -26,9 +26,14 @@ public class InStream : CUnknown<IInStream, ISequentialInStream, IStreamGetSize,
         return HRESULT.S_OK;
     }
 
-    public HRESULT Seek(long offset, uint seekOrigin, IntPtr newPosition)
+    public HRESULT Seek(long offset, uint seekOrigin, IntPtr newPosition) => Seek(_stream, offset, seekOrigin, newPosition);
+
+    /// <summary>
+    /// Seeks the stream as the engine asks, and writes the new position where it asks for it.
+    /// </summary>
+    public static HRESULT Seek(Stream stream, long offset, uint seekOrigin, IntPtr newPosition)
     {
-        long position = _stream.Seek(offset, (SeekOrigin)seekOrigin);
+        long position = stream.Seek(offset, (SeekOrigin)seekOrigin);
         if (newPosition != IntPtr.Zero)
             Marshal.WriteInt64(newPosition, position);
         return HRESULT.S_OK;
@@ -42,11 +47,16 @@ public class InStream : CUnknown<IInStream, ISequentialInStream, IStreamGetSize,
 }
 
 /// <summary>
-/// A managed stream that the engine writes, seeks and sizes.
+/// A managed stream that the engine writes, seeks and sizes. Its data goes to the stream given.
 /// </summary>
 public class OutStream : CUnknown<IOutStream, ISequentialOutStream, IOutStream, IOutStream, IOutStream, IOutStream, IOutStream>, IOutStream
 {
-    public readonly MemoryStream Stream = new MemoryStream();
+    public readonly Stream Stream;
+
+    public OutStream(Stream stream)
+    {
+        Stream = stream;
+    }
 
     public HRESULT Write(IntPtr data, uint size, out uint processedSize)
     {
@@ -57,13 +67,7 @@ public class OutStream : CUnknown<IOutStream, ISequentialOutStream, IOutStream, 
         return HRESULT.S_OK;
     }
 
-    public HRESULT Seek(long offset, uint seekOrigin, IntPtr newPosition)
-    {
-        long position = Stream.Seek(offset, (SeekOrigin)seekOrigin);
-        if (newPosition != IntPtr.Zero)
-            Marshal.WriteInt64(newPosition, position);
-        return HRESULT.S_OK;
-    }
+    public HRESULT Seek(long offset, uint seekOrigin, IntPtr newPosition) => InStream.Seek(Stream, offset, seekOrigin, newPosition);
 
     public HRESULT SetSize(ulong newSize)
     {

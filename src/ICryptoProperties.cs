@@ -24,10 +24,10 @@ public interface ICryptoProperties : IUnknown
 /// Native delegate for SetInitVector; the first argument is the address of the interface.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT ICryptoProperties_SetInitVector(IntPtr cryptoProperties, byte[] data, UInt32 size);
+public delegate HRESULT ICryptoProperties_SetInitVector(IntPtr cryptoProperties, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] data, UInt32 size);
 
 /// <summary>
 /// Native delegate for SetKey; the first argument is the address of the interface.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT ICryptoProperties_SetKey(IntPtr cryptoProperties, byte[] data, UInt32 size);
+public delegate HRESULT ICryptoProperties_SetKey(IntPtr cryptoProperties, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] data, UInt32 size);

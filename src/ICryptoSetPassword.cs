@@ -19,4 +19,4 @@ public interface ICryptoSetPassword : IUnknown
 /// Native delegate for CryptoSetPassword; the first argument is the address of the interface.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT ICryptoSetPassword_CryptoSetPassword(IntPtr cryptoSetPassword, byte[] data, UInt32 size);
+public delegate HRESULT ICryptoSetPassword_CryptoSetPassword(IntPtr cryptoSetPassword, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] data, UInt32 size);

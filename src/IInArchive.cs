@@ -99,7 +99,7 @@ public delegate HRESULT IInArchive_Close(IntPtr inArchive);
 /// <param name="testMode">[In Only] 0 - normal mode,1 - testing mode</param>
 /// <param name="extractCallback">[In Only] extract callback</param>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT IInArchive_Extract(IntPtr inArchive, UInt32[] indices, UInt32 numItems, Int32 testMode, IntPtr extractCallback);
+public delegate HRESULT IInArchive_Extract(IntPtr inArchive, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] UInt32[] indices, UInt32 numItems, Int32 testMode, IntPtr extractCallback);
 
 /// <summary>
 /// Native delegate for GetArchivePropertyInfo; the first argument is the address of the interface.

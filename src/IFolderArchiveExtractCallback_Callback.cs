@@ -7,7 +7,7 @@ namespace P7ZipSharp;
 /// Exposes an IFolderArchiveExtractCallback to native code for overwrite prompts, per-item
 /// preparation, error messages and results.
 /// </summary>
-public class IFolderArchiveExtractCallback_Callback : IUnknown_Callback
+public class IFolderArchiveExtractCallback_Callback : IProgress_Callback
 {
     IFolderArchiveExtractCallback_AskOverwrite _askOverwriteCallback;
     IFolderArchiveExtractCallback_PrepareOperation _prepareOperationCallback;
@@ -23,26 +23,26 @@ public class IFolderArchiveExtractCallback_Callback : IUnknown_Callback
     }
 
     public IFolderArchiveExtractCallback_Callback(IFolderArchiveExtractCallback callback)
-        : this(callback, 4)
+        : this(callback, 6)
     {
     }
 
     public IFolderArchiveExtractCallback_Callback(IFolderArchiveExtractCallback callback, uint methodNumbers)
         : base(callback, methodNumbers)
     {
-        // The four methods fill consecutive slots starting after the three leading entries and any
-        // destructor slots, so their order must match the native interface.
+        // The four methods fill consecutive slots after the two IProgress slots that the base fills,
+        // so their order must match the native interface.
         int shift = 3 + VTableLayoutDetector.GetDestructorsOffset();
         // Each delegate is kept in a field so its function pointer stays valid for as long as the
         // native table may call it.
         _askOverwriteCallback = new IFolderArchiveExtractCallback_AskOverwrite(AskOverwrite);
-        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_askOverwriteCallback));
+        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 2) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_askOverwriteCallback));
         _prepareOperationCallback = new IFolderArchiveExtractCallback_PrepareOperation(PrepareOperation);
-        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 1) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_prepareOperationCallback));
+        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 3) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_prepareOperationCallback));
         _messageErrorCallback = new IFolderArchiveExtractCallback_MessageError(MessageError);
-        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 2) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_messageErrorCallback));
+        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 4) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_messageErrorCallback));
         _setOperationResultCallback = new IFolderArchiveExtractCallback_SetOperationResult(SetOperationResult);
-        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 3) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_setOperationResultCallback));
+        Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift + 5) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_setOperationResultCallback));
     }
 
     /// <summary>

@@ -84,6 +84,46 @@ public class CoderSide : CUnknown<ICompressCoder, ICompressCoder2, ICompressFilt
     public HRESULT CryptoSetPassword(byte[] data, uint size) => Call($"CryptoSetPassword {Encoding.Unicode.GetString(data)} {size}");
 }
 
+/// <summary>
+/// The user-interface side of the library, as a managed object: each method records its arguments.
+/// </summary>
+public class InterfaceSide : CUnknown<IFolderArchiveExtractCallback, IFolderArchiveExtractCallback2, IFolderExtractToStreamCallback, IArchiveExtractCallbackMessage, IProgress, IProgress, IProgress>,
+    IFolderArchiveExtractCallback, IFolderArchiveExtractCallback2, IFolderExtractToStreamCallback, IArchiveExtractCallbackMessage
+{
+    public readonly List<string> Calls = new List<string>();
+
+    private HRESULT Call(string call)
+    {
+        Calls.Add(call);
+        return HRESULT.S_OK;
+    }
+
+    public HRESULT SetTotal(ulong total) => Call($"SetTotal {total}");
+    public HRESULT SetCompleted(IntPtr completeValue) => Call($"SetCompleted {Marshal.ReadInt64(completeValue)}");
+    public HRESULT AskOverwrite(string existName, IntPtr existTime, IntPtr existSize, string newName, IntPtr newTime, IntPtr newSize, out int answer)
+    {
+        answer = (int)NOverwriteAnswer.kAutoRename;
+        return Call($"AskOverwrite {existName} {Marshal.ReadInt64(existTime)} {Marshal.ReadInt64(existSize)} {newName} {Marshal.ReadInt64(newTime)} {Marshal.ReadInt64(newSize)}");
+    }
+    public HRESULT PrepareOperation(string name, int isFolder, int askExtractMode, IntPtr position) => Call($"PrepareOperation {name} {isFolder} {askExtractMode} {Marshal.ReadInt64(position)}");
+    public HRESULT MessageError(string message) => Call($"MessageError {message}");
+    public HRESULT SetOperationResult(int opRes, int encrypted) => Call($"SetOperationResult {opRes} {encrypted}");
+    public HRESULT ReportExtractResult(int opRes, int encrypted, string name) => Call($"ReportExtractResult {opRes} {encrypted} {name}");
+    public HRESULT UseExtractToStream(out int res)
+    {
+        res = 1;
+        return Call("UseExtractToStream");
+    }
+    public HRESULT GetStream7(string name, int isDir, out IntPtr outStream, int askExtractMode, IntPtr getProp)
+    {
+        outStream = 0x4000;
+        return Call($"GetStream7 {name} {isDir} {askExtractMode} {getProp}");
+    }
+    public HRESULT PrepareOperation7(int askExtractMode) => Call($"PrepareOperation7 {askExtractMode}");
+    public HRESULT SetOperationResult7(int resultEOperationResult, int encrypted) => Call($"SetOperationResult7 {resultEOperationResult} {encrypted}");
+    public HRESULT ReportExtractResult(uint indexType, uint index, int opRes) => Call($"ReportExtractResult {(NEventIndexType)indexType} {index} {opRes}");
+}
+
 public unsafe class NativeCallerTests
 {
     public NativeCallerTests()
@@ -262,6 +302,49 @@ public unsafe class NativeCallerTests
         {
             "Code 1 2 3 4 5", "Code2 11,12 0,13 2 21 22 1 9", "Init", "Filter 4", "SetNumberOfThreads 4", "SetCoderProperties 1=65536,15=9 2",
             "SetDecoderProperties2 7 3", "WriteCoderProperties 6", "SetKey 050607 3", "SetInitVector 0506 2", "CryptoSetPassword Secret 12",
+        }, side.Calls);
+    }
+
+    [Fact]
+    public void InterfaceSideCallbacks()
+    {
+        var side = new InterfaceSide();
+        IntPtr name = Marshal.StringToHGlobalUni("a.txt"), other = Marshal.StringToHGlobalUni("b.txt");
+        long* numbers = stackalloc long[] { 10, 20, 30, 40 };
+        int answer;
+        IntPtr stream;
+
+        // IFolderArchiveExtractCallback: the two IProgress methods come first.
+        IntPtr folder = side.ToIntPtr<IFolderArchiveExtractCallback>();
+        ((delegate* unmanaged<IntPtr, IntPtr, long*, long*, IntPtr, long*, long*, int*, HRESULT>)Slot(folder, 2))(folder, name, numbers, numbers + 1, other, numbers + 2, numbers + 3, &answer);
+        Assert.Equal((int)NOverwriteAnswer.kAutoRename, answer);
+        ((delegate* unmanaged<IntPtr, IntPtr, int, int, long*, HRESULT>)Slot(folder, 3))(folder, name, 0, 1, numbers);
+        ((delegate* unmanaged<IntPtr, IntPtr, HRESULT>)Slot(folder, 4))(folder, other);
+        ((delegate* unmanaged<IntPtr, int, int, HRESULT>)Slot(folder, 5))(folder, 3, 1);
+        ((delegate* unmanaged<IntPtr, ulong, HRESULT>)Slot(folder, 0))(folder, 100);
+        ((delegate* unmanaged<IntPtr, long*, HRESULT>)Slot(folder, 1))(folder, numbers + 3);
+
+        IntPtr folder2 = side.ToIntPtr<IFolderArchiveExtractCallback2>();
+        ((delegate* unmanaged<IntPtr, int, int, IntPtr, HRESULT>)Slot(folder2, 0))(folder2, 2, 0, name);
+
+        IntPtr toStream = side.ToIntPtr<IFolderExtractToStreamCallback>();
+        ((delegate* unmanaged<IntPtr, int*, HRESULT>)Slot(toStream, 0))(toStream, &answer);
+        Assert.Equal(1, answer);
+        ((delegate* unmanaged<IntPtr, IntPtr, int, IntPtr*, int, IntPtr, HRESULT>)Slot(toStream, 1))(toStream, other, 0, &stream, 1, 5);
+        Assert.Equal((IntPtr)0x4000, stream);
+        ((delegate* unmanaged<IntPtr, int, HRESULT>)Slot(toStream, 2))(toStream, 1);
+        ((delegate* unmanaged<IntPtr, int, int, HRESULT>)Slot(toStream, 3))(toStream, 0, 1);
+
+        IntPtr message = side.ToIntPtr<IArchiveExtractCallbackMessage>();
+        ((delegate* unmanaged<IntPtr, uint, uint, int, HRESULT>)Slot(message, 2))(message, (uint)NEventIndexType.kInArcIndex, 5, 3);
+        Marshal.FreeHGlobal(name);
+        Marshal.FreeHGlobal(other);
+
+        Assert.Equal(new[]
+        {
+            "AskOverwrite a.txt 10 20 b.txt 30 40", "PrepareOperation a.txt 0 1 10", "MessageError b.txt", "SetOperationResult 3 1", "SetTotal 100", "SetCompleted 40",
+            "ReportExtractResult 2 0 a.txt", "UseExtractToStream", "GetStream7 b.txt 0 1 5", "PrepareOperation7 1", "SetOperationResult7 0 1",
+            "ReportExtractResult kInArcIndex 5 3",
         }, side.Calls);
     }
 }

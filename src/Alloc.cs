@@ -47,8 +47,7 @@ namespace P7ZipSharp
 			// value.
 			if (size == 0)
 				return IntPtr.Zero;
-			// The cast to int wraps sizes above int.MaxValue to negative numbers.
-			return Marshal.AllocHGlobal((int)size);
+			return Marshal.AllocHGlobal((nint)size);
 		}
 
 		public static void MidFree(IntPtr address)

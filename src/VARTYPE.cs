@@ -5,7 +5,6 @@ namespace P7ZipSharp;
 /// </summary>
 public enum VARTYPE : ushort
 {
-    VT_EMPTY = 0,
     VT_BSTR = 8,
     VT_BOOL = 11,
     VT_UI4 = 19,

@@ -33,7 +33,7 @@ public class HelperTests
 
         IntPtr large = Alloc.MidAlloc(3u << 30);
         Assert.NotEqual(IntPtr.Zero, large);
-        Marshal.WriteByte(large + (nint)((3L << 30) - 1), 7);
+        Marshal.WriteByte(large + unchecked((nint)((3L << 30) - 1)), 7);
         Alloc.MidFree(large);
     }
 

@@ -8,6 +8,18 @@ using Xunit;
 
 namespace P7ZipSharp.Tests;
 
+public static class CallRecord
+{
+    /// <summary>
+    /// Records a call that a side's object received, and answers S_OK.
+    /// </summary>
+    public static HRESULT Record(this List<string> calls, string call)
+    {
+        calls.Add(call);
+        return HRESULT.S_OK;
+    }
+}
+
 /// <summary>
 /// The handler side of the library, as a managed object answering eight interfaces and two more
 /// through ToIntPtr. Each method records its arguments and gives back known answers.
@@ -17,11 +29,7 @@ public class ArchiveSide : CUnknown<IInArchive, IOutArchive, ISetProperties, IAr
 {
     public readonly List<string> Calls = new List<string>();
 
-    private HRESULT Call(string call)
-    {
-        Calls.Add(call);
-        return HRESULT.S_OK;
-    }
+    private HRESULT Call(string call) => Calls.Record(call);
 
     private static U2M_PROPVARIANT Variant(ulong value) => new U2M_PROPVARIANT { vt = VARTYPE.VT_UI8, uhVal = new ULARGE_INTEGER { QuadPart = value } };
 
@@ -59,11 +67,7 @@ public class CoderSide : CUnknown<ICompressCoder, ICompressCoder2, ICompressFilt
 {
     public readonly List<string> Calls = new List<string>();
 
-    private HRESULT Call(string call)
-    {
-        Calls.Add(call);
-        return HRESULT.S_OK;
-    }
+    private HRESULT Call(string call) => Calls.Record(call);
 
     public HRESULT Code(IntPtr inStream, IntPtr outStream, IntPtr inSize, IntPtr outSize, IntPtr progress) => Call($"Code {inStream} {outStream} {inSize} {outSize} {progress}");
     public HRESULT Code(IntPtr[] inStreams, IntPtr[] inSizes, uint numInStreams, IntPtr[] outStreams, IntPtr[] outSizes, uint numOutStreams, IntPtr progress) =>
@@ -92,11 +96,7 @@ public class InterfaceSide : CUnknown<IFolderArchiveExtractCallback, IFolderArch
 {
     public readonly List<string> Calls = new List<string>();
 
-    private HRESULT Call(string call)
-    {
-        Calls.Add(call);
-        return HRESULT.S_OK;
-    }
+    private HRESULT Call(string call) => Calls.Record(call);
 
     public HRESULT SetTotal(ulong total) => Call($"SetTotal {total}");
     public HRESULT SetCompleted(IntPtr completeValue) => Call($"SetCompleted {Marshal.ReadInt64(completeValue)}");

@@ -43,12 +43,17 @@ public static unsafe class Engine
     /// <summary>
     /// The CLSID of the handler with that name: the 16 bytes of its kClassID.
     /// </summary>
+    public static Guid HandlerClassId(uint index)
+    {
+        return new Guid(new ReadOnlySpan<byte>((void*)HandlerProperty(index, NHandlerPropID.kClassID).bstrVal, 16));
+    }
+
     public static Guid HandlerClassId(string name)
     {
         for (uint i = 0; i < NumberOfFormats(); i++)
         {
             if (ReadBstr(HandlerProperty(i, NHandlerPropID.kName).bstrVal) == name)
-                return new Guid(new ReadOnlySpan<byte>((void*)HandlerProperty(i, NHandlerPropID.kClassID).bstrVal, 16));
+                return HandlerClassId(i);
         }
         throw new ArgumentException("no handler " + name);
     }

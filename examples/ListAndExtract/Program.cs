@@ -18,7 +18,7 @@ for (uint i = 0; i < Engine.NumberOfFormats() && archive == null; i++)
     // As the engine's own tools do, only the handlers that list the file's extension are tried.
     if (!(Engine.ReadBstr(Engine.HandlerProperty(i, NHandlerPropID.kExtension).bstrVal) ?? "").Split(' ').Contains(extension))
         continue;
-    var handler = Engine.Create<IInArchive>(Engine.ReadBstr(Engine.HandlerProperty(i, NHandlerPropID.kName).bstrVal));
+    var handler = Engine.CreateObject(Engine.HandlerClassId(i), typeof(IInArchive).GUID).ToInterface<IInArchive>();
     stream.Seek(0, (uint)STREAM_SEEK.STREAM_SEEK_SET, IntPtr.Zero);
     if (handler.Open(stream.ToIntPtr<IInStream>(), IntPtr.Zero, openCallback.ToIntPtr<IArchiveOpenCallback>()) == HRESULT.S_OK)
         archive = handler;
@@ -36,8 +36,9 @@ for (uint i = 0; i < count; i++)
     archive.GetProperty(i, Engine.kpidPath, out var path);
     archive.GetProperty(i, Engine.kpidIsDir, out var isDir);
     archive.GetProperty(i, Engine.kpidSize, out var size);
-    paths[i] = Path.Combine(args[1], Engine.ReadBstr(path.bstrVal));
-    Console.WriteLine($"{Engine.ReadBstr(path.bstrVal)}\t{(isDir.boolVal != 0 ? "folder" : size.uhVal.QuadPart.ToString())}");
+    string itemPath = Engine.ReadBstr(path.bstrVal);
+    paths[i] = Path.Combine(args[1], itemPath);
+    Console.WriteLine($"{itemPath}\t{(isDir.boolVal != 0 ? "folder" : size.uhVal.QuadPart.ToString())}");
     if (isDir.boolVal != 0)
     {
         Directory.CreateDirectory(paths[i]);

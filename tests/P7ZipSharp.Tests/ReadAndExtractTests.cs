@@ -21,15 +21,16 @@ public class ReadAndExtractTests
         byte[] data = Sample(name);
         var archive = Open(handler, data);
 
-        Assert.Equal(new[] { "data.txt", "docs", "docs/guide.txt", "readme.txt" }, Paths(archive).OrderBy(p => p, StringComparer.Ordinal));
-        uint guide = (uint)Array.IndexOf(Paths(archive), "docs/guide.txt");
+        string[] paths = Paths(archive);
+        Assert.Equal(new[] { "data.txt", "docs", "docs/guide.txt", "readme.txt" }, paths.OrderBy(p => p, StringComparer.Ordinal));
+        uint guide = (uint)Array.IndexOf(paths, "docs/guide.txt");
         archive.GetProperty(guide, Engine.kpidSize, out var size);
         Assert.Equal(VARTYPE.VT_UI8, size.vt);
         Assert.Equal(13ul, size.uhVal.QuadPart);
         archive.GetProperty(guide, Engine.kpidIsDir, out var isDir);
         Assert.Equal(VARTYPE.VT_BOOL, isDir.vt);
         Assert.Equal(0, isDir.boolVal);
-        archive.GetProperty((uint)Array.IndexOf(Paths(archive), "docs"), Engine.kpidIsDir, out isDir);
+        archive.GetProperty((uint)Array.IndexOf(paths, "docs"), Engine.kpidIsDir, out isDir);
         Assert.Equal(-1, isDir.boolVal);
         archive.GetProperty(guide, kpidMTime, out var mTime);
         Assert.Equal(VARTYPE.VT_FILETIME, mTime.vt);

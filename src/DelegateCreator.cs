@@ -97,15 +97,15 @@ namespace P7ZipSharp {
 			// and  implementation flags to MethodImplAttributes.CodeTypeMask
 			MethodBuilder invokeMethod = builder.DefineMethod("Invoke", InvokeAttributes, returnType, parameterTypes);
 			invokeMethod.SetImplementationFlags(ImplAttributes);
-			// UnmanagedFunctionPointerAttribute is placed on Invoke, so the calling convention
-			// applies to the generated delegate when it is marshalled.
+			// UnmanagedFunctionPointerAttribute is placed on the delegate type, where the marshaller
+			// reads the calling convention.
 			var unmanagedFunctionPointerCtor = typeof(UnmanagedFunctionPointerAttribute).GetConstructor(new[] { typeof(CallingConvention) });
 
 			CustomAttributeBuilder attrBuilder = new CustomAttributeBuilder(
 					unmanagedFunctionPointerCtor,
 					new object[] {callingConvention});
 
-			invokeMethod.SetCustomAttribute(attrBuilder);
+			builder.SetCustomAttribute(attrBuilder);
 
 			// Each call creates a new type; nothing is cached, even for identical signatures.
 			return builder.CreateType();

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -305,5 +306,6 @@ public class CodecTests
         Assert.Equal(HRESULT.S_OK, getNumberOfFormats.DynamicInvoke(arguments));
         Assert.Equal(Engine.NumberOfFormats(), arguments[0]);
         Assert.True((uint)arguments[0] > 10);
+        Assert.Equal(CallingConvention.Cdecl, type.GetCustomAttribute<UnmanagedFunctionPointerAttribute>()?.CallingConvention);
     }
 }

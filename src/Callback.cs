@@ -378,7 +378,7 @@ namespace P7ZipSharp
 		//**********SetPropertiesCalls********
 
 		private HRESULT SetProperties(IntPtr setProperties,
-			[In, MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] names,
+			[In] IntPtr[] names,
 			[In] U2M_PROPVARIANT[] values,
 			[In] UInt32 numProps)
 		{
@@ -398,7 +398,7 @@ namespace P7ZipSharp
                 newValues[i] = propMono;
             }
 
-            return Cb.SetProperties(names, newValues, numProps);
+            return Cb.SetProperties(Array.ConvertAll(names, name => (string)WideStringMarshaler.GetInstance(null).MarshalNativeToManaged(name)), newValues, numProps);
 		}
 	}
 

@@ -19,4 +19,4 @@ public interface IFolderArchiveExtractCallback2 : IUnknown
 /// Native delegate for ReportExtractResult; the first argument is the address of the interface.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT IFolderArchiveExtractCallback2_ReportExtractResult(IntPtr folderArchiveExtractCallback2, Int32 opRes, Int32 encrypted, [MarshalAs(UnmanagedType.LPWStr)] string name);
+public delegate HRESULT IFolderArchiveExtractCallback2_ReportExtractResult(IntPtr folderArchiveExtractCallback2, Int32 opRes, Int32 encrypted, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string name);

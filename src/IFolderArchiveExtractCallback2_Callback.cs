@@ -33,7 +33,7 @@ public class IFolderArchiveExtractCallback2_Callback : IUnknown_Callback
     }
 
     /// <summary>
-    /// The name arrives as a UTF-16 string, and opRes and encrypted are passed on unchanged.
+    /// The name arrives as a UTF-32 string, and opRes and encrypted are passed on unchanged.
     /// </summary>
     HRESULT ReportExtractResult(IntPtr folderExtractToStreamCallback, Int32 opRes, int encrypted, [MarshalAs(UnmanagedType.LPWStr)] string name)
     {

@@ -4,7 +4,7 @@ using P7ZipSharp;
 namespace P7ZipSharp
 {
     /// <summary>
-    /// The name is marshalled as a UTF-16 string for the duration of the call only.
+    /// The name is marshalled as a UTF-32 string for the duration of the call only.
     /// </summary>
     public class IFolderArchiveExtractCallback2_Wrapper : IUnknown_Wrapper, IFolderArchiveExtractCallback2
     {

@@ -46,8 +46,8 @@ public class IFolderArchiveExtractCallback_Callback : IProgress_Callback
     }
 
     /// <summary>
-    /// Names come in as UTF-16 strings, while times and sizes stay raw pointers for the managed
-    /// object to read.
+    /// Names come in as the engine's UTF-32 strings, while times and sizes stay raw pointers for
+    /// the managed object to read.
     /// </summary>
     HRESULT AskOverwrite(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string existName, IntPtr existTime, IntPtr existSize, [MarshalAs(UnmanagedType.LPWStr)] string newName, IntPtr newTime, IntPtr newSize, out Int32 answer)
     {

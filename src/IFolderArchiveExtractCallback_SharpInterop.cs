@@ -10,10 +10,10 @@ namespace P7ZipSharp;
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
 public delegate HRESULT IFolderArchiveExtractCallback_AskOverwrite(
     IntPtr folderArchiveExtractCallback,
-    [MarshalAs(UnmanagedType.LPWStr)] string existName,
+    [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string existName,
     IntPtr existTime,
     IntPtr existSize,
-    [MarshalAs(UnmanagedType.LPWStr)] string newName,
+    [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string newName,
     IntPtr newTime,
     IntPtr newSize,
     out Int32 answer);
@@ -22,13 +22,13 @@ public delegate HRESULT IFolderArchiveExtractCallback_AskOverwrite(
 /// Native delegate for MessageError; the message is marshaled as a wide string.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT IFolderArchiveExtractCallback_MessageError(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string message);
+public delegate HRESULT IFolderArchiveExtractCallback_MessageError(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string message);
 
 /// <summary>
 /// Native delegate for PrepareOperation; position is passed as a pointer.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT IFolderArchiveExtractCallback_PrepareOperation(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string name, Int32 isFolder, Int32 askExtractMode, IntPtr position);
+public delegate HRESULT IFolderArchiveExtractCallback_PrepareOperation(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string name, Int32 isFolder, Int32 askExtractMode, IntPtr position);
 
 /// <summary>
 /// Native delegate for SetOperationResult; the first argument is the address of the interface.

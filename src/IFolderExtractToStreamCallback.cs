@@ -32,7 +32,7 @@ public interface IFolderExtractToStreamCallback : IUnknown
 /// askExtractMode.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT IFolderExtractToStreamCallback_GetStream7(IntPtr folderExtractToStreamCallback, [MarshalAs(UnmanagedType.LPWStr)] string name, Int32 isDir, out IntPtr outStream, Int32 askExtractMode, IntPtr getProp);
+public delegate HRESULT IFolderExtractToStreamCallback_GetStream7(IntPtr folderExtractToStreamCallback, [MarshalAs(UnmanagedType.CustomMarshaler, MarshalTypeRef = typeof(WideStringMarshaler))] string name, Int32 isDir, out IntPtr outStream, Int32 askExtractMode, IntPtr getProp);
 
 /// <summary>
 /// Native delegate for PrepareOperation7; the first argument is the address of the interface.

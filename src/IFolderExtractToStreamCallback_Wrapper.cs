@@ -29,7 +29,7 @@ namespace P7ZipSharp
         }
 
         /// <summary>
-        /// name is marshalled as UTF-16 only for this call. The returned outStream and getProp are
+        /// name is marshalled as UTF-32 only for this call. The returned outStream and getProp are
         /// raw pointers whose lifetime the wrapper does not manage.
         /// </summary>
         public HRESULT GetStream7([MarshalAs(UnmanagedType.LPWStr)] string name,

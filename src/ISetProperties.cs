@@ -26,10 +26,10 @@ public delegate HRESULT ISetProperties_SetProperties_M2U(IntPtr setProperties, [
 
 /// <summary>
 /// Native delegate for SetProperties as native code calls a managed object; both arrays arrive
-/// with numProps entries.
+/// with numProps entries, the names as pointers to the engine's wide strings.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT ISetProperties_SetProperties_U2M(IntPtr setProperties, [MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr, SizeParamIndex = 3)] string[] names, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] U2M_PROPVARIANT[] values, UInt32 numProps);
+public delegate HRESULT ISetProperties_SetProperties_U2M(IntPtr setProperties, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] IntPtr[] names, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 3)] U2M_PROPVARIANT[] values, UInt32 numProps);
 
 /// <summary>
 /// Hands a string array to the engine as its wchar_t strings: 4 bytes a character (UTF-32), each
@@ -58,6 +58,43 @@ public class WideStringArrayMarshaler : ICustomMarshaler
     public void CleanUpNativeData(IntPtr pNativeData) => Marshal.FreeHGlobal(pNativeData);
 
     public object MarshalNativeToManaged(IntPtr pNativeData) => throw new NotSupportedException();
+
+    public void CleanUpManagedData(object managedObj) { }
+
+    public int GetNativeDataSize() => -1;
+}
+
+/// <summary>
+/// Carries one string as the engine's wchar_t string (UTF-32 up to a 4-byte 0) either way: a
+/// string read from native code stays the caller's, one made for native code is freed after the call.
+/// </summary>
+public class WideStringMarshaler : ICustomMarshaler
+{
+    private static readonly WideStringMarshaler _instance = new WideStringMarshaler();
+
+    public static ICustomMarshaler GetInstance(string cookie) => _instance;
+
+    public IntPtr MarshalManagedToNative(object managedObj)
+    {
+        byte[] chars = Encoding.UTF32.GetBytes((string)managedObj + "\0");
+        IntPtr text = Marshal.AllocHGlobal(chars.Length);
+        Marshal.Copy(chars, 0, text, chars.Length);
+        return text;
+    }
+
+    public object MarshalNativeToManaged(IntPtr pNativeData)
+    {
+        if (pNativeData == IntPtr.Zero)
+            return null;
+        int length = 0;
+        while (Marshal.ReadInt32(pNativeData, length) != 0)
+            length += 4;
+        byte[] chars = new byte[length];
+        Marshal.Copy(pNativeData, chars, 0, length);
+        return Encoding.UTF32.GetString(chars);
+    }
+
+    public void CleanUpNativeData(IntPtr pNativeData) => Marshal.FreeHGlobal(pNativeData);
 
     public void CleanUpManagedData(object managedObj) { }
 

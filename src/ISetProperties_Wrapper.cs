@@ -4,8 +4,8 @@ using P7ZipSharp;
 namespace P7ZipSharp
 {
     /// <summary>
-    /// names and values are parallel. names is marshalled as an array of UTF-16 string pointers,
-    /// valid only during the call.
+    /// names and values are parallel. names is marshalled as an array of the engine's UTF-32
+    /// string pointers, valid only during the call.
     /// </summary>
     public class ISetProperties_Wrapper : IUnknown_Wrapper, ISetProperties
     {

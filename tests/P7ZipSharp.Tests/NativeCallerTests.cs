@@ -220,7 +220,7 @@ public unsafe class NativeCallerTests
         Assert.Equal((uint)NFileTimeType.kUnix, count);
 
         IntPtr setProperties = side.ToIntPtr<ISetProperties>();
-        IntPtr* names = stackalloc IntPtr[] { Marshal.StringToHGlobalUni("x"), Marshal.StringToHGlobalUni("mt") };
+        IntPtr* names = stackalloc IntPtr[] { Engine.MakeBstr("x"), Engine.MakeBstr("mt") };
         U2M_PROPVARIANT* values = stackalloc U2M_PROPVARIANT[] { new U2M_PROPVARIANT { vt = VARTYPE.VT_UI4, ulVal = 9 }, new U2M_PROPVARIANT { vt = VARTYPE.VT_UI4, ulVal = 2 } };
         ((delegate* unmanaged<IntPtr, IntPtr*, U2M_PROPVARIANT*, uint, HRESULT>)Slot(setProperties, 0))(setProperties, names, values, 2);
 
@@ -309,7 +309,8 @@ public unsafe class NativeCallerTests
     public void InterfaceSideCallbacks()
     {
         var side = new InterfaceSide();
-        IntPtr name = Marshal.StringToHGlobalUni("a.txt"), other = Marshal.StringToHGlobalUni("b.txt");
+        // Names come as a native caller passes them: the engine's wchar_t strings, here those of two BSTRs.
+        IntPtr name = Engine.MakeBstr("a.txt"), other = Engine.MakeBstr("b.txt");
         long* numbers = stackalloc long[] { 10, 20, 30, 40 };
         int answer;
         IntPtr stream;
@@ -337,8 +338,8 @@ public unsafe class NativeCallerTests
 
         IntPtr message = side.ToIntPtr<IArchiveExtractCallbackMessage>();
         ((delegate* unmanaged<IntPtr, uint, uint, int, HRESULT>)Slot(message, 2))(message, (uint)NEventIndexType.kInArcIndex, 5, 3);
-        Marshal.FreeHGlobal(name);
-        Marshal.FreeHGlobal(other);
+        Marshal.FreeHGlobal(name - 4);
+        Marshal.FreeHGlobal(other - 4);
 
         Assert.Equal(new[]
         {

@@ -76,6 +76,8 @@ public class WideStringMarshaler : ICustomMarshaler
 
     public IntPtr MarshalManagedToNative(object managedObj)
     {
+        if (managedObj == null)
+            return IntPtr.Zero;
         byte[] chars = Encoding.UTF32.GetBytes((string)managedObj + "\0");
         IntPtr text = Marshal.AllocHGlobal(chars.Length);
         Marshal.Copy(chars, 0, text, chars.Length);

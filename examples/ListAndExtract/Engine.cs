@@ -79,10 +79,7 @@ public static unsafe class Engine
     /// </summary>
     public static string ReadWide(IntPtr text)
     {
-        int length = 0;
-        while (Marshal.ReadInt32(text, length) != 0)
-            length += 4;
-        return Encoding.UTF32.GetString((byte*)text, length);
+        return (string)WideStringMarshaler.GetInstance(null).MarshalNativeToManaged(text);
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class ICompressSetDecoderProperties2_Callback : IUnknown_Callback
         Marshal.WriteIntPtr(IntPtr.Add(VtblPtr, (shift) * IntPtr.Size), Marshal.GetFunctionPointerForDelegate(_setDecoderProperties2Callback));
     }
 
-    HRESULT SetDecoderProperties2(IntPtr сompressSetDecoderProperties2, IntPtr data, uint size)
+    HRESULT SetDecoderProperties2(IntPtr compressSetDecoderProperties2, IntPtr data, uint size)
     {
         // The data pointer and byte size go through as they are, and the managed object reads the
         // block.

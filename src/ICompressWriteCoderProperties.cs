@@ -21,4 +21,4 @@ public interface ICompressWriteCoderProperties : IUnknown
 /// itself.
 /// </summary>
 [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-public delegate HRESULT ICompressWriteCoderProperties_WriteCoderProperties(IntPtr сompressWriteCoderProperties, IntPtr outStream);
+public delegate HRESULT ICompressWriteCoderProperties_WriteCoderProperties(IntPtr compressWriteCoderProperties, IntPtr outStream);

@@ -40,7 +40,7 @@ public class IArchiveAllowTail_Callback : IUnknown_Callback {
 	private IArchiveAllowTail Cb => (IArchiveAllowTail)Callback;
 	private IArchiveAllowTail_AllowTail _allowTailCallback;
 
-	private HRESULT AllowTail(IntPtr inStream, int allowTail) {
+	private HRESULT AllowTail(IntPtr archiveAllowTail, int allowTail) {
 		return this.Cb.AllowTail(allowTail);
 	}
 }
@@ -253,7 +253,7 @@ public class IArchiveOpenSeq_Callback : IUnknown_Callback {
 	/// The first argument is the native interface pointer and is ignored; only the stream is
 	/// forwarded.
 	/// </summary>
-	private HRESULT OpenSeq(IntPtr archiveOpenSetSubArchiveName, IntPtr stream) {
+	private HRESULT OpenSeq(IntPtr archiveOpenSeq, IntPtr stream) {
 		return this.Cb.OpenSeq(stream);
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Reflection;
-using size_t = System.Int64;
 
 
 
@@ -216,7 +215,7 @@ namespace P7ZipSharp
         //*****InStreamCalls******
         private HRESULT Seek(
                 [In] IntPtr inStream,
-                [In] size_t offset,
+                [In] Int64 offset,
                 [In] UInt32 seekOrigin,
                 [Out] IntPtr newPosition
             )
@@ -257,7 +256,7 @@ namespace P7ZipSharp
         //*****OutStreamCalls******
         private HRESULT Seek(
                 [In] IntPtr outStream,
-                [In] size_t offset,
+                [In] Int64 offset,
                 [In] UInt32 seekOrigin,
                 [Out] IntPtr newPosition
             )

@@ -1,5 +1,4 @@
 using System;
-using size_t = System.Int64;
 
 namespace P7ZipSharp
 {

@@ -17,7 +17,7 @@ namespace P7ZipSharp
 		/// </summary>
 		public static void SetLargePageSize()
 		{
-			long largePageSize = (long)largePageMinimum();
+			long largePageSize = largePageMinimum();
 			if (largePageSize == 0)
 				return;
 			if ((largePageSize & (largePageSize - 1)) != 0)
@@ -36,7 +36,7 @@ namespace P7ZipSharp
 				// A size is only accepted when it is larger than the normal page size, so a plain
 				// 4096-byte page size yields 0.
 				if(hugeSize > Syscall.sysconf(SysconfName._SC_PAGESIZE))
-					return (long)hugeSize;
+					return hugeSize;
 			}
 			return 0;
 		}

@@ -41,7 +41,7 @@ namespace P7ZipSharp
 			// here.
 			if (iid.Equals(typeof(IUnknown).GUID))
 			{
-				outObject = ((IUnknown)this).ToIntPtr<IUnknown>();
+				outObject = this.ToIntPtr<IUnknown>();
 			}
 			else
 			{
@@ -115,7 +115,7 @@ namespace P7ZipSharp
 			outObject = IntPtr.Zero;
 			if (iid.Equals(typeof(IUnknown).GUID))
 			{
-				outObject = ((IUnknown)this).ToIntPtr<IUnknown>();
+				outObject = this.ToIntPtr<IUnknown>();
 			}
 			else
 			{

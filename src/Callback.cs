@@ -292,7 +292,7 @@ namespace P7ZipSharp
         }
 
         public IInArchiveGetStream_Callback(IInArchiveGetStream callback, UInt32 methodNumbers)
-          : base((IUnknown) callback, methodNumbers)
+          : base(callback, methodNumbers)
         {
           var i = 3 + VTableLayoutDetector.GetDestructorsOffset();
           this._getStreamCallback = this.GetStream;

@@ -389,12 +389,11 @@ namespace P7ZipSharp
                 var oldProp = values[i];
                 // Only the 64-bit union value is carried over, so properties whose payload does
                 // not fit in that field lose data in the copy.
-                M2U_PROPVARIANT propMono = new M2U_PROPVARIANT
+                newValues[i] = new M2U_PROPVARIANT
                 {
                     vt = oldProp.vt,
                     unionMember = oldProp.uhVal.QuadPart,
                 };
-                newValues[i] = propMono;
             }
 
             return Cb.SetProperties(Array.ConvertAll(names, name => (string)WideStringMarshaler.GetInstance(null).MarshalNativeToManaged(name)), newValues, numProps);

@@ -24,10 +24,10 @@ namespace P7ZipSharp
 
 		private void FireDisposed(DisposedEventArgs e)
 		{
-			var com = Disposed;
-			if (com != null)
+			var handler = Disposed;
+			if (handler != null)
 			{
-				com(this, e);
+				handler(this, e);
 			}
 		}
 

@@ -176,11 +176,11 @@ public class IArchiveGetRootProps_Callback : IUnknown_Callback {
 	/// expects. Only vt and the 64-bit union value are copied.
 	/// </summary>
 	public HRESULT GetRootProp(IntPtr archiveGetRootProps, uint propID, out M2U_PROPVARIANT prop) {
-		U2M_PROPVARIANT prop2;
-		var res = this.Cb.GetRootProp(propID, out prop2);
+		U2M_PROPVARIANT uvprop;
+		var res = this.Cb.GetRootProp(propID, out uvprop);
 		// Only the 8-byte union member is carried over, so any variant data wider than that is not
 		// represented.
-		prop = new M2U_PROPVARIANT {vt = prop2.vt, unionMember = prop2.uhVal.QuadPart};
+		prop = new M2U_PROPVARIANT {vt = uvprop.vt, unionMember = uvprop.uhVal.QuadPart};
 		return res;
 	}
 

@@ -73,12 +73,12 @@ namespace P7ZipSharp {
 
 		private const MethodAttributes CtorAttributes = MethodAttributes.RTSpecialName | MethodAttributes.HideBySig | MethodAttributes.Public;
 		/// <summary>
-		/// CodeTypeMask includes the Runtime code type, so the runtime supplies the constructor and
+		/// The Runtime code type makes the runtime supply the constructor and
 		/// Invoke bodies, as delegates require.
 		/// </summary>
-		private const MethodImplAttributes ImplAttributes = MethodImplAttributes.CodeTypeMask;
+		private const MethodImplAttributes ImplAttributes = MethodImplAttributes.Runtime;
 
-		private const MethodAttributes InvokeAttributes = MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.Family | MethodAttributes.FamANDAssem;
+		private const MethodAttributes InvokeAttributes = MethodAttributes.Virtual | MethodAttributes.HideBySig | MethodAttributes.NewSlot | MethodAttributes.Public;
 
 		/// <summary>
 		/// Every delegate constructor takes the target object and a method pointer.
@@ -89,12 +89,12 @@ namespace P7ZipSharp {
 		{
 			TypeBuilder builder = AssemblyGen.DefineDelegateType("Delegate");
 
-			// Define the .ctor as MethodAttributes.RTSpecialName, MethodAttributes.HideBySig, MethodAttributes.FamANDAssem and MethodAttributes.Family,
-			// and implementation flags to MethodImplAttributes.CodeTypeMask
+			// Define the .ctor as MethodAttributes.RTSpecialName, MethodAttributes.HideBySig and MethodAttributes.Public,
+			// and implementation flags to MethodImplAttributes.Runtime
 			builder.DefineConstructor(CtorAttributes, CallingConventions.Standard, _DelegateCtorSignature).SetImplementationFlags(ImplAttributes);
 
 			// Define the Invoke method as MethodAttributes.Public, MethodAttributes.Virtual, MethodAttributes.HideBySig and MethodAttributes.NewSlot,
-			// and  implementation flags to MethodImplAttributes.CodeTypeMask
+			// and  implementation flags to MethodImplAttributes.Runtime
 			MethodBuilder invokeMethod = builder.DefineMethod("Invoke", InvokeAttributes, returnType, parameterTypes);
 			invokeMethod.SetImplementationFlags(ImplAttributes);
 			// UnmanagedFunctionPointerAttribute is placed on the delegate type, where the marshaller

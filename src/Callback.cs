@@ -535,7 +535,7 @@ namespace P7ZipSharp
 
         private HRESULT GetStream7(
             [In] IntPtr folderExtractToStreamCallback,
-            [MarshalAs(UnmanagedType.LPWStr)]string name,
+            string name,
             [In] Int32 isDir,
             [Out] out IntPtr outStream,
             Int32 askExtractMode,

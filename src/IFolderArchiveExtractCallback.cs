@@ -15,10 +15,10 @@ public interface IFolderArchiveExtractCallback : IProgress
     /// value.
     /// </summary>
     HRESULT AskOverwrite(
-        [MarshalAs(UnmanagedType.LPWStr)] string existName,
+        string existName,
         IntPtr existTime,
         IntPtr existSize,
-        [MarshalAs(UnmanagedType.LPWStr)] string newName,
+        string newName,
         IntPtr newTime,
         IntPtr newSize,
         out Int32 answer);
@@ -27,7 +27,7 @@ public interface IFolderArchiveExtractCallback : IProgress
     /// Called for each item before it is extracted. isFolder is treated as a boolean.
     /// </summary>
     HRESULT PrepareOperation(
-        [MarshalAs(UnmanagedType.LPWStr)] string name,
+        string name,
         Int32 isFolder,
         Int32 askExtractMode,
         IntPtr position);
@@ -35,7 +35,7 @@ public interface IFolderArchiveExtractCallback : IProgress
     /// <summary>
     /// Passes an error message from the engine as a wide string.
     /// </summary>
-    HRESULT MessageError([MarshalAs(UnmanagedType.LPWStr)] string message);
+    HRESULT MessageError(string message);
     /// <summary>
     /// Reports the result of one item. encrypted is treated as a boolean.
     /// </summary>

@@ -12,7 +12,7 @@ public interface IFolderArchiveExtractCallback2 : IUnknown
     /// <summary>
     /// opRes and encrypted have the same meaning as in SetOperationResult.
     /// </summary>
-    HRESULT ReportExtractResult(Int32 opRes, Int32 encrypted, [MarshalAs(UnmanagedType.LPWStr)] string name);
+    HRESULT ReportExtractResult(Int32 opRes, Int32 encrypted, string name);
 }
 
 /// <summary>

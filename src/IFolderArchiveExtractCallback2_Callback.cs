@@ -35,7 +35,7 @@ public class IFolderArchiveExtractCallback2_Callback : IUnknown_Callback
     /// <summary>
     /// The name arrives as a UTF-32 string, and opRes and encrypted are passed on unchanged.
     /// </summary>
-    HRESULT ReportExtractResult(IntPtr folderArchiveExtractCallback2, Int32 opRes, int encrypted, [MarshalAs(UnmanagedType.LPWStr)] string name)
+    HRESULT ReportExtractResult(IntPtr folderArchiveExtractCallback2, Int32 opRes, int encrypted, string name)
     {
         return Cb.ReportExtractResult(opRes, encrypted, name);
     }

@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using P7ZipSharp;
 
 namespace P7ZipSharp
@@ -18,7 +17,7 @@ namespace P7ZipSharp
 
         public HRESULT ReportExtractResult(int opRes,
             int encrypted,
-            [MarshalAs(UnmanagedType.LPWStr)] string name)
+            string name)
         {
             return _reportExtractResult(ThisPtr, opRes, encrypted, name);
         }

@@ -49,17 +49,17 @@ public class IFolderArchiveExtractCallback_Callback : IProgress_Callback
     /// Names come in as the engine's UTF-32 strings, while times and sizes stay raw pointers for
     /// the managed object to read.
     /// </summary>
-    HRESULT AskOverwrite(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string existName, IntPtr existTime, IntPtr existSize, [MarshalAs(UnmanagedType.LPWStr)] string newName, IntPtr newTime, IntPtr newSize, out Int32 answer)
+    HRESULT AskOverwrite(IntPtr folderArchiveExtractCallback, string existName, IntPtr existTime, IntPtr existSize, string newName, IntPtr newTime, IntPtr newSize, out Int32 answer)
     {
         return Cb.AskOverwrite(existName, existTime, existSize, newName, newTime, newSize, out answer);
     }
 
-    HRESULT PrepareOperation(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string name, Int32 isFolder, Int32 askExtractMode, IntPtr position)
+    HRESULT PrepareOperation(IntPtr folderArchiveExtractCallback, string name, Int32 isFolder, Int32 askExtractMode, IntPtr position)
     {
         return Cb.PrepareOperation(name, isFolder, askExtractMode, position);
     }
 
-    HRESULT MessageError(IntPtr folderArchiveExtractCallback, [MarshalAs(UnmanagedType.LPWStr)] string message)
+    HRESULT MessageError(IntPtr folderArchiveExtractCallback, string message)
     {
         return Cb.MessageError(message);
     }

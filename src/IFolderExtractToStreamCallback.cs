@@ -16,7 +16,7 @@ public interface IFolderExtractToStreamCallback : IUnknown
     /// <summary>
     /// Returns an output stream pointer for the named item. getProp is the address of an IGetProp.
     /// </summary>
-    HRESULT GetStream7([MarshalAs(UnmanagedType.LPWStr)] string name, Int32 isDir, out IntPtr outStream, Int32 askExtractMode, IntPtr getProp);
+    HRESULT GetStream7(string name, Int32 isDir, out IntPtr outStream, Int32 askExtractMode, IntPtr getProp);
     /// <summary>
     /// Called before an item is extracted, with the same askExtractMode used for GetStream7.
     /// </summary>

@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using P7ZipSharp;
 
 namespace P7ZipSharp
@@ -32,7 +31,7 @@ namespace P7ZipSharp
         /// name is marshalled as UTF-32 only for this call. The returned outStream and getProp are
         /// raw pointers whose lifetime the wrapper does not manage.
         /// </summary>
-        public HRESULT GetStream7([MarshalAs(UnmanagedType.LPWStr)] string name,
+        public HRESULT GetStream7(string name,
             int isDir,
             out System.IntPtr outStream,
             int askExtractMode,

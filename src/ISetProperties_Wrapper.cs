@@ -1,4 +1,3 @@
-using System.Runtime.InteropServices;
 using P7ZipSharp;
 
 namespace P7ZipSharp
@@ -17,7 +16,7 @@ namespace P7ZipSharp
             _setProperties = GetInterfaceMethod<ISetProperties_SetProperties_M2U>(0);
         }
 
-        public HRESULT SetProperties([MarshalAs(UnmanagedType.LPArray, ArraySubType = UnmanagedType.LPWStr)] string[] names,
+        public HRESULT SetProperties(string[] names,
             M2U_PROPVARIANT[] values,
             uint numProps)
         {
